@@ -8,6 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -30,9 +31,14 @@ namespace UnityEngine
             activeSelf = value;
         }
 
-        public T AddComponent<T>() where T : Component, new()
+        public T AddComponent<T>() where T : Component
         {
-            T component = new T();
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            Component component = (Component)Activator.CreateInstance(componentType);
             component.gameObject = this;
             components.Add(component);
             return component;
@@ -45,25 +51,26 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls the method of that name on every component of this object, as Unity sends
-        /// Awake, Start and NGUI's button messages. A message that no component has is reported.
+        /// Awake, Start and NGUI's button messages; parameters, as of an event handler, get their
+        /// defaults. A message that no component has is reported.
         /// </summary>
         public void SendMessage(string methodName)
         {
             bool received = false;
             foreach (Component component in components.ToArray())
             {
-                MethodInfo method = component.GetType().GetMethod(methodName,
-                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+                MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(m => m.Name == methodName);
                 if (method != null)
                 {
                     received = true;
                     try
                     {
-                        method.Invoke(component, null);
+                        method.Invoke(component, new object[method.GetParameters().Length]);
                     }
                     catch (TargetInvocationException e)
                     {
-                        throw e.InnerException;
+                        ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                     }
                 }
             }
@@ -74,7 +81,7 @@ namespace UnityEngine
 
     public class Component
     {
-        public GameObject gameObject;
+        public GameObject gameObject { get; internal set; }
 
         public Transform transform
         {

@@ -1,0 +1,31 @@
+using System;
+
+/// <summary>
+/// The start: opens the menu scene as Unity would, then sends each button message typed on
+/// standard input, one a line, printing what the screen shows after start-up and after each.
+/// </summary>
+public static class Program
+{
+    public static void Main()
+    {
+        ButtonsNotifier menu = Scene.Open();
+        Console.WriteLine(Scene.Show(menu));
+        string message;
+        while ((message = Console.ReadLine()) != null)
+        {
+            if (message.Trim() == "")
+                continue;
+            Console.WriteLine("> " + message.Trim());
+            try
+            {
+                menu.gameObject.SendMessage(message.Trim());
+            }
+            catch (Exception e)
+            {
+                // As Unity's console does, the error is shown and the menu goes on.
+                Console.WriteLine(e);
+            }
+            Console.WriteLine(Scene.Show(menu));
+        }
+    }
+}
