@@ -223,8 +223,8 @@ public class ButtonsNotifier : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Both the "modeShared" and "levelShared" flags write to the same two lock objects.
-        // Because the "levelShared" block runs second, its result is the one that stays on screen.
+        // "modeShared" opens the mode locks and "levelShared" the level locks, as the two share
+        // methods below do.
         if(PlayerPrefs.GetInt("modeShared",0) == 1)
         {
             ModSelectionLock2.SetActive(false);
@@ -238,13 +238,13 @@ public class ButtonsNotifier : MonoBehaviour
         
         if(PlayerPrefs.GetInt("levelShared",0) == 1)
         {
-            ModSelectionLock2.SetActive(false);
-            ModSelectionLock3.SetActive(false);
+            level2Locked.gameObject.SetActive(false);
+            level3Locked.gameObject.SetActive(false);
         }
         else
         {
-            ModSelectionLock2.SetActive(true);
-            ModSelectionLock3.SetActive(true);
+            level2Locked.gameObject.SetActive(true);
+            level3Locked.gameObject.SetActive(true);
         }
         // Currency must be loaded before any of the four cash labels are filled in.
         Shared.Instance.LoadScore();
@@ -323,23 +323,26 @@ public class ButtonsNotifier : MonoBehaviour
 
        
 
-        // The count goes 0, 1, then back to 0, so the stored value resets every second launch.
+        // The count goes 0, 1, then back to 0, so the stored value resets every second launch,
+        // and the rating prompt shows then.
         rateCount = PlayerPrefs.GetInt("gameLaunch", 0);
 
         rateCount += 1; // incrrease the rate count
         if (rateCount >= 2)
         {
             PlayerPrefs.SetInt("gameLaunch", 0);
+            ratePopup.alpha = 1;
         }
         else
             PlayerPrefs.SetInt("gameLaunch", rateCount);
         
-        if(PlayerPrefs.GetInt("levelShared",0) == 0)
+        // A level bought in onLevelPopupYes is unlocked as well as a shared one.
+        if(PlayerPrefs.GetInt("levelShared",0) == 0 && !PlayerPrefs.GetString("level2", "").Equals("no"))
             level2Locked.alpha = 1;
         else
             level2Locked.alpha = 0;
         
-        if(PlayerPrefs.GetInt("levelShared",0) == 0)
+        if(PlayerPrefs.GetInt("levelShared",0) == 0 && !PlayerPrefs.GetString("level3", "").Equals("no"))
             level3Locked.alpha = 1;
         else
             level3Locked.alpha = 0;
@@ -374,7 +377,15 @@ public class ButtonsNotifier : MonoBehaviour
     }
     public void onLeaderBoard()
     {
-     }
+        if (Social.Active.localUser.authenticated)
+        {
+            Social.Active.ShowLeaderboardUI();
+        }
+        else
+        {
+            Social.Active.localUser.Authenticate(ProcessAuthentication);
+        }
+    }
 
     public void showRewardVideo()
     {
@@ -971,8 +982,8 @@ public class ButtonsNotifier : MonoBehaviour
 
     /// <summary>
     /// The cost is deducted without checking the balance first: 5000 for level 2, 10000 for level
-    /// 3. Any other levelNum only closes the popup. Each unlock is saved as the string "no" under
-    /// "level2" or "level3".
+    /// 3. The check is done in onLevelLockedClick, which opens this popup. Any other levelNum only
+    /// closes the popup. Each unlock is saved as the string "no" under "level2" or "level3".
     /// </summary>
     public void onLevelPopupYes()
     {
@@ -1008,6 +1019,35 @@ public void onLevelPopupNo()
     popupLevel.alpha = 0;
 }
 
+    public void onLevel2LockedClick()
+    {
+        onLevelLockedClick(2, 5000);
+    }
+
+    public void onLevel3LockedClick()
+    {
+        onLevelLockedClick(3, 10000);
+    }
+
+    /// <summary>
+    /// As upgradeSpeed does for popup2, popupLevel opens only when the cash covers the level's
+    /// price. Otherwise the cash shop opens, and its Back returns to level selection.
+    /// </summary>
+    private void onLevelLockedClick(int level, float price)
+    {
+        levelNum = level;
+        if (Shared.Instance.currency >= price)
+        {
+            popupLevel.alpha = 1f;
+        }
+        else
+        {
+            isFromLevelSelection = true;
+            BuyCashSelection.alpha = 1f;
+            LevelSelection.alpha = 0;
+        }
+    }
+
 
      public void OnLevelSelectionNextClick2()
     {
@@ -1033,8 +1073,7 @@ public void onLevelPopupNo()
         FBShareLevelSelectionPanel.alpha = 0;
         if(Shared.Instance.isFBLogIn)
         {
-            // Sets the same flag that Start uses to decide the level lock overlays. Start changes
-            // alpha, but this method deactivates the objects.
+            // Sets the same flag that Start reads to hide the level lock overlays at the next launch.
             PlayerPrefs.SetInt("levelShared",1);
             level2Locked.gameObject.SetActive(false);
             level3Locked.gameObject.SetActive(false);

@@ -291,10 +291,21 @@ namespace UnityEngine
     public class SocialPlatform
     {
         public readonly LocalUser localUser = new LocalUser();
+
+        public void ShowLeaderboardUI()
+        {
+            Debug.Log("Social: leaderboard shown");
+        }
     }
 
     public class LocalUser
     {
         public bool authenticated;
+
+        public void Authenticate(Action<bool> callback)
+        {
+            Debug.Log("Social: sign-in asked");
+            callback(authenticated);
+        }
     }
 }

@@ -250,4 +250,77 @@ public class JobTests : MenuTest
         Assert.Contains("Ads: reward video asked", output.ToString());
         Assert.Contains("Ads: ad asked", output.ToString());
     }
+
+    [Fact]
+    public void ABoughtLevelStaysUnlockedAndTooLittleCashOpensTheShop()
+    {
+        PlayerPrefs.SetFloat("currency", 12000);
+        ButtonsNotifier menu = Scene.Open();
+
+        Press(menu, "GameMode1", "onLevel2LockedClick");
+        Assert.Equal(1, menu.popupLevel.alpha);
+        Press(menu, "onLevelPopupYes");
+        Assert.Equal("7000", menu.cashAmtLevel.text);
+        Assert.Equal(0, menu.level2Locked.alpha);
+
+        Press(menu, "onLevel3LockedClick");
+        Assert.Equal(0, menu.popupLevel.alpha);
+        Assert.Equal(1, menu.BuyCashSelection.alpha);
+        Press(menu, "OnBuyCashBackClick");
+        Assert.Equal(1, menu.LevelSelection.alpha);
+
+        menu = Scene.Open();
+        Assert.Equal(0, menu.level2Locked.alpha);
+        Assert.Equal(1, menu.level3Locked.alpha);
+    }
+
+    [Fact]
+    public void SharingOpensLocksOnlyWithALoginAndTheyStayOpen()
+    {
+        ButtonsNotifier menu = Scene.Open();
+
+        Press(menu, "modeSelectionShare2UnlockPress", "modeSelectionShareNow");
+        Assert.Equal(0, menu.FBShareModePanel.alpha);
+        Assert.True(menu.ModSelectionLock2.activeSelf);
+
+        Shared.Instance.isFBLogIn = true;
+        Press(menu, "modeSelectionShareNow");
+        Assert.False(menu.ModSelectionLock3.activeSelf);
+        menu = Scene.Open();
+        Assert.False(menu.ModSelectionLock2.activeSelf);
+        Assert.True(menu.level2Locked.gameObject.activeSelf);
+
+        Press(menu, "levelSelectionShareNow");
+        Assert.False(menu.level3Locked.gameObject.activeSelf);
+        menu = Scene.Open();
+        Assert.False(menu.level2Locked.gameObject.activeSelf);
+        Assert.False(menu.ModSelectionLock3.activeSelf);
+    }
+
+    [Fact]
+    public void TheRatingPromptShowsEverySecondLaunch()
+    {
+        Assert.Equal(0, Scene.Open().ratePopup.alpha);
+        ButtonsNotifier menu = Scene.Open();
+        Assert.Equal(1, menu.ratePopup.alpha);
+
+        Press(menu, "rateYes");
+        Assert.Equal(0, menu.ratePopup.alpha);
+        Assert.Contains("Application: open URL market://details", output.ToString());
+        Assert.Equal(0, Scene.Open().ratePopup.alpha);
+    }
+
+    [Fact]
+    public void TheLeaderboardAsksForSignInFirst()
+    {
+        ButtonsNotifier menu = Scene.Open();
+
+        Press(menu, "onLeaderBoard");
+        Assert.Contains("Failed to authenticate", output.ToString());
+        Assert.DoesNotContain("leaderboard shown", output.ToString());
+
+        Social.Active.localUser.authenticated = true;
+        Press(menu, "onLeaderBoard");
+        Assert.Contains("Social: leaderboard shown", output.ToString());
+    }
 }
