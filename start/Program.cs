@@ -13,12 +13,13 @@ public static class Program
         string message;
         while ((message = Console.ReadLine()) != null)
         {
-            if (message.Trim() == "")
+            message = message.Trim();
+            if (message == "")
                 continue;
-            Console.WriteLine("> " + message.Trim());
+            Console.WriteLine("> " + message);
             try
             {
-                menu.gameObject.SendMessage(message.Trim());
+                menu.gameObject.SendMessage(message);
             }
             catch (Exception e)
             {

@@ -262,7 +262,7 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Sprite
         {
             return Directory.GetFiles(Path.Combine(Root, path), "*.png").OrderBy(file => file, StringComparer.Ordinal)
-                .Select(file => Load<T>(path + "/" + Path.GetFileNameWithoutExtension(file))).ToArray();
+                .Select(file => (T)new Sprite { name = path + "/" + Path.GetFileNameWithoutExtension(file) }).ToArray();
         }
     }
 
