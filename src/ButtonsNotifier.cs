@@ -351,9 +351,9 @@ public class ButtonsNotifier : MonoBehaviour
     public void HandleAdLoaded(object sender, EventArgs args)
     {
         Debug.Log("Google Ad Loaded");
-        AdsSDKManager.Instance.ShowAdd();
         if(Shared.Instance.isRemoveAdsDone() == 0)
         {
+            AdsSDKManager.Instance.ShowAdd();
             if(Social.Active.localUser.authenticated)
             {
             }
@@ -631,16 +631,19 @@ public class ButtonsNotifier : MonoBehaviour
             powerUpLabel1.text = carsStructure[currentCar - 1]["powerup1"][2];
             powerUp1Bt.enabled = true;
             powerUp1Bt.isEnabled = true;
-            // Tiers 0 and 1 are bought. These increments apply on top of the base values only, not
-            // on top of the tier-1 step above, because the branches are mutually exclusive.
-            speedBar[1].fillAmount = speedBar[1].fillAmount + 0.3f;
-            speedBar[2].fillAmount = speedBar[2].fillAmount + 0.2f;
+            // Tiers 0 and 1 are bought. The branches are mutually exclusive, so each one adds the
+            // steps of the tiers before it as well as its own.
+            speedBar[0].fillAmount = speedBar[0].fillAmount + 0.2f;
+            speedBar[1].fillAmount = speedBar[1].fillAmount + 0.5f;
+            speedBar[2].fillAmount = speedBar[2].fillAmount + 0.4f;
         }
         else
         {
             powerUpLabel1.text = "MAX";
-            // All three tiers are bought. Only the last segment gets an extra 0.4.
-            speedBar[2].fillAmount = speedBar[2].fillAmount + 0.4f;
+            // All three tiers are bought. The last segment gets an extra 0.4 on top of the steps above.
+            speedBar[0].fillAmount = speedBar[0].fillAmount + 0.2f;
+            speedBar[1].fillAmount = speedBar[1].fillAmount + 0.5f;
+            speedBar[2].fillAmount = speedBar[2].fillAmount + 0.8f;
             powerUp1Bt.enabled = false;
             powerUp1Bt.isEnabled = false;
         }
@@ -668,13 +671,16 @@ public class ButtonsNotifier : MonoBehaviour
             powerUpLabel2.text = carsStructure[currentCar - 1]["powerup2"][2];
             powerUp2Bt.enabled = true;
             powerUp2Bt.isEnabled = true;
-            handlingBar[1].fillAmount = handlingBar[1].fillAmount + 0.3f;
-            handlingBar[2].fillAmount = handlingBar[2].fillAmount + 0.2f;
+            handlingBar[0].fillAmount = handlingBar[0].fillAmount + 0.2f;
+            handlingBar[1].fillAmount = handlingBar[1].fillAmount + 0.5f;
+            handlingBar[2].fillAmount = handlingBar[2].fillAmount + 0.4f;
         }
         else
         {
             powerUpLabel2.text = "MAX";
-            handlingBar[2].fillAmount = handlingBar[2].fillAmount + 0.4f;
+            handlingBar[0].fillAmount = handlingBar[0].fillAmount + 0.2f;
+            handlingBar[1].fillAmount = handlingBar[1].fillAmount + 0.5f;
+            handlingBar[2].fillAmount = handlingBar[2].fillAmount + 0.8f;
             powerUp2Bt.enabled = false;
             powerUp2Bt.isEnabled = false;
 
@@ -701,13 +707,16 @@ public class ButtonsNotifier : MonoBehaviour
             powerUpLabel3.text = carsStructure[currentCar - 1]["powerup3"][2];
             powerUp3Bt.enabled = true;
             powerUp3Bt.isEnabled = true;
-            brakingBar[1].fillAmount = brakingBar[1].fillAmount + 0.3f;
-            brakingBar[2].fillAmount = brakingBar[2].fillAmount + 0.2f;
+            brakingBar[0].fillAmount = brakingBar[0].fillAmount + 0.2f;
+            brakingBar[1].fillAmount = brakingBar[1].fillAmount + 0.5f;
+            brakingBar[2].fillAmount = brakingBar[2].fillAmount + 0.4f;
         }
         else
         {
             powerUpLabel3.text = "MAX";
-            brakingBar[2].fillAmount = brakingBar[2].fillAmount + 0.4f;
+            brakingBar[0].fillAmount = brakingBar[0].fillAmount + 0.2f;
+            brakingBar[1].fillAmount = brakingBar[1].fillAmount + 0.5f;
+            brakingBar[2].fillAmount = brakingBar[2].fillAmount + 0.8f;
             powerUp3Bt.enabled = false;
             powerUp3Bt.isEnabled = false;
         }
@@ -1393,7 +1402,8 @@ public void onLevelPopupNo()
 
     /// <summary>
     /// One confirmation serves both locks. An affordable car unlock is tried first, then an
-    /// affordable paint unlock. If neither applies, the player is sent to the cash shop.
+    /// affordable paint unlock on an unlocked car. If neither applies, the player is sent to the
+    /// cash shop.
     /// </summary>
     public void popupYesClicked()
     {
@@ -1429,7 +1439,7 @@ public void onLevelPopupNo()
             }
             carPowerUps();
         }
-        else if (Shared.Instance.currency >= p && float.Parse(Shared.Instance.carColor[currentColor]) > 0)
+        else if (t <= 0 && Shared.Instance.currency >= p && float.Parse(Shared.Instance.carColor[currentColor]) > 0)
         {
             Shared.Instance.carColor[currentColor] = "0";
             Shared.Instance.storeCarColor(currentCar.ToString());

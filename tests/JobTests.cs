@@ -135,23 +135,25 @@ public class JobTests : MenuTest
     [Fact]
     public void BuyingACarAndAPaintTakesTheirPrice()
     {
-        PlayerPrefs.SetFloat("currency", 6000);
+        PlayerPrefs.SetFloat("currency", 7000);
         ButtonsNotifier menu = Scene.Open();
 
         Press(menu, "OnRaceClick", "onCarChangeLeft", "popupYesClicked");
-        Assert.Equal("1000", menu.cashAmount.text);
+        Assert.Equal("2000", menu.cashAmount.text);
         Assert.Equal("0", PlayerPrefs.GetString("carLocked2", ""));
         Assert.Equal(0, menu.carLock.alpha);
 
         Press(menu, "onCarPaintChangeLeft", "popupYesClicked");
-        Assert.Equal("0", menu.cashAmtShop.text);
+        Assert.Equal("1000", menu.cashAmtShop.text);
         Assert.Equal("0", PlayerPrefs.GetString("carColor2_2", ""));
         Assert.True(menu.nextBt.enabled);
 
-        Press(menu, "onCarPaintChangeLeft", "popupYesClicked");
+        // Car 3 costs more than the cash left; its paint, which the cash would cover, stays unbought.
+        Press(menu, "onCarChangeLeft", "popupYesClicked");
         Assert.Equal(1, menu.BuyCashSelection.alpha);
         Assert.Equal(0, menu.CarSelection.alpha);
-        Assert.Equal("2000", PlayerPrefs.GetString("carColor2_3", "2000"));
+        Assert.Equal("1000", PlayerPrefs.GetString("carColor3_2", "1000"));
+        Assert.False(menu.nextBt.enabled);
     }
 
     [Fact]
@@ -249,6 +251,11 @@ public class JobTests : MenuTest
 
         Assert.Contains("Ads: reward video asked", output.ToString());
         Assert.Contains("Ads: ad asked", output.ToString());
+
+        PlayerPrefs.SetInt("removeAds", 1);
+        output.GetStringBuilder().Clear();
+        Press(menu, "HandleAdLoaded");
+        Assert.DoesNotContain("Ads: ad asked", output.ToString());
     }
 
     [Fact]
