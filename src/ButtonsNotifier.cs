@@ -1407,16 +1407,15 @@ public void onLevelPopupNo()
     /// </summary>
     public void popupYesClicked()
     {
-        // t is the car's price and p is the current paint's price, read from their
-        // "0"-means-unlocked strings.
-        float t = float.Parse(Shared.Instance.carLocked[currentCar - 1]);
+        // Both prices are read from their "0"-means-unlocked strings.
+        float carPrice = float.Parse(Shared.Instance.carLocked[currentCar - 1]);
         Shared.Instance.loadCarColor(currentCar.ToString());
-        float p = float.Parse(Shared.Instance.carColor[currentColor]);
-        if (float.Parse(Shared.Instance.carLocked[currentCar - 1]) > 0 && Shared.Instance.currency >= t)
+        float paintPrice = float.Parse(Shared.Instance.carColor[currentColor]);
+        if (float.Parse(Shared.Instance.carLocked[currentCar - 1]) > 0 && Shared.Instance.currency >= carPrice)
         {
             Shared.Instance.carLocked[currentCar - 1] = "0";
             Shared.Instance.StoreData();
-            Shared.Instance.currency -= t;
+            Shared.Instance.currency -= carPrice;
             Shared.Instance.SaveScore();
             cashAmount.text = "" + Shared.Instance.currency;
             cashAmtMode.text = "" + Shared.Instance.currency;
@@ -1439,11 +1438,11 @@ public void onLevelPopupNo()
             }
             carPowerUps();
         }
-        else if (t <= 0 && Shared.Instance.currency >= p && float.Parse(Shared.Instance.carColor[currentColor]) > 0)
+        else if (carPrice <= 0 && Shared.Instance.currency >= paintPrice && float.Parse(Shared.Instance.carColor[currentColor]) > 0)
         {
             Shared.Instance.carColor[currentColor] = "0";
             Shared.Instance.storeCarColor(currentCar.ToString());
-            Shared.Instance.currency -= p;
+            Shared.Instance.currency -= paintPrice;
             Shared.Instance.SaveScore();
 
             cashAmount.text = "" + Shared.Instance.currency;
