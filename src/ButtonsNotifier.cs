@@ -1411,7 +1411,7 @@ public void onLevelPopupNo()
         float carPrice = float.Parse(Shared.Instance.carLocked[currentCar - 1]);
         Shared.Instance.loadCarColor(currentCar.ToString());
         float paintPrice = float.Parse(Shared.Instance.carColor[currentColor]);
-        if (float.Parse(Shared.Instance.carLocked[currentCar - 1]) > 0 && Shared.Instance.currency >= carPrice)
+        if (carPrice > 0 && Shared.Instance.currency >= carPrice)
         {
             Shared.Instance.carLocked[currentCar - 1] = "0";
             Shared.Instance.StoreData();
@@ -1438,7 +1438,7 @@ public void onLevelPopupNo()
             }
             carPowerUps();
         }
-        else if (carPrice <= 0 && Shared.Instance.currency >= paintPrice && float.Parse(Shared.Instance.carColor[currentColor]) > 0)
+        else if (carPrice <= 0 && Shared.Instance.currency >= paintPrice && paintPrice > 0)
         {
             Shared.Instance.carColor[currentColor] = "0";
             Shared.Instance.storeCarColor(currentCar.ToString());
